@@ -241,10 +241,10 @@ public class Choreograph : MonoBehaviour {
         if (events.Count > 0) {
             for (int i = 0; i < events.Count; i++) {
 
-                // With snapping on, a new event within 1 s of an existing event of this target can
-                // take that event's exact time.
+                // With snapping on, a new event within 1 s of an existing event of the other kind
+                // (sprite or action) of this target can take that event's exact time.
                 if (Mathf.Abs (events [i].time - currTime) < 1.0f) {
-                    if ((targets [currentTarget].sprites.Length < inputValue && events [i].action == "") || (targets [currentTarget].sprites.Length >= inputValue && events [i].sprite == "")) {
+                    if ((targets [currentTarget].sprites.Length <= inputValue && events [i].action == "") || (targets [currentTarget].sprites.Length > inputValue && events [i].sprite == "")) {
                         if (snapping && targets[currentTarget].target == events[i].target)
                             currTime = events [i].time;
                         
