@@ -34,7 +34,8 @@ public static class Program {
         Watch(2);
         Object.FindObjectOfType<Choreograph>().SaveAll();
         Watch(0.1f);
-        Console.WriteLine(File.ReadAllText(Application.dataPath + "/Choreography/line1.json"));
+        string saved = Application.dataPath + "/Choreography/line1.json";
+        Console.WriteLine("saved " + saved + ":\n" + File.ReadAllText(saved));
 
         Object.FindObjectOfType<Menu>().LoadScene("Game");
         Watch(0.1f);
