@@ -32,30 +32,32 @@ public class EditorTests {
 
     [Fact]
     public void Playing_seeking_and_the_rewind_past_the_end() {
-        Host.Frame();
         AudioSource aud = ch.GetComponent<AudioSource>();
+        aud.clip = Scenes.Clip("line1", 75.8f);
+        Host.Frame();
         Tap(KeyCode.Space);
         Assert.True(ch.toggle.isOn && aud.isPlaying);
         Host.Run(1.5f);
-        Assert.Equal("0:01/0:05", Text("Timer"));
+        Assert.Equal("0:01/1:15", Text("Timer"));
         ch.SetPlaying(false);
         Assert.False(ch.toggle.isOn || aud.isPlaying);
-        ch.SetTime(3.25f);
+        ch.SetTime(63.25f);
         Host.ReleaseMouse();
         Host.Frame();
-        Assert.Equal((3.25f, 3.25f), (ch.slide.value, aud.time));
+        Assert.Equal((63.25f, 63.25f), (ch.slide.value, aud.time));
+        Assert.Equal("1:03/1:15", Text("Timer"));
         Tap(KeyCode.RightArrow);
         Tap(KeyCode.LeftArrow);
         Tap(KeyCode.LeftArrow);
-        Assert.Equal((2.75f, 2.75f), (ch.slide.value, aud.time));
-        ch.SetTime(4.75f);
+        Assert.Equal((62.75f, 62.75f), (ch.slide.value, aud.time));
+        ch.SetTime(75.5f);
         Tap(KeyCode.RightArrow);
-        Assert.Equal(4.9f, ch.slide.value);
+        Assert.Equal(75.8f - 0.1f, ch.slide.value);
         Tap(KeyCode.Space);
         Host.Run(0.25f);
         Assert.False(ch.toggle.isOn || aud.isPlaying);
         Assert.Equal(0, ch.slide.value);
-        Assert.Equal("0:00/0:05", Text("Timer"));
+        Assert.Equal("0:00/1:15", Text("Timer"));
     }
 
     [Fact]
