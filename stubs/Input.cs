@@ -2,7 +2,7 @@
 // keeps Unity's numbers for the keys src/ names and for the runs A..Z and Keypad0..Keypad9.
 namespace UnityEngine {
     public enum KeyCode {
-        None = 0, Backspace = 8, Tab = 9, Escape = 27, Space = 32,
+        Backspace = 8, Tab = 9, Escape = 27, Space = 32,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Delete = 127,
         Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
