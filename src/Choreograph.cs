@@ -205,8 +205,8 @@ public class Choreograph : MonoBehaviour {
 
         if (playing) {
             for (int i = 0; i < events.Count; i++) {
-            // Run actions
-                if (events [i].action != "" && Mathf.Abs (events [i].time - currTime) < 0.05f) {
+            // Run actions whose time this frame's step reached, so each fires once as playback passes it
+                if (events [i].action != "" && events [i].time <= currTime && events [i].time > currTime - Time.deltaTime) {
                     if (events [i].target == "char") {
                         character.Animate (events [i].action);
                     } else if (events [i].target == "bg") {
@@ -373,7 +373,7 @@ public class Choreograph : MonoBehaviour {
     public void LoadFile() {
         if (fileInstance != "") {
             if (File.Exists (Application.dataPath + "/Choreography/" + clip.name + "_" + fileInstance + ".json")) {
-                DeleteAll ();
+                events.Clear ();
                 string importJson = File.ReadAllText (Application.dataPath + "/Choreography/" + clip.name + "_" + fileInstance + ".json");
                 ChoreographyFile inFile = JsonUtility.FromJson<ChoreographyFile> (importJson);
 
@@ -422,7 +422,7 @@ public class Choreograph : MonoBehaviour {
             }
         } else {
             if (File.Exists (Application.dataPath + "/Choreography/" + clip.name + ".json")) {
-                DeleteAll ();
+                events.Clear ();
                 string importJson = File.ReadAllText (Application.dataPath + "/Choreography/" + clip.name + ".json");
                 ChoreographyFile inFile = JsonUtility.FromJson<ChoreographyFile> (importJson);
 

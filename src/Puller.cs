@@ -120,6 +120,7 @@ public class Puller : MonoBehaviour {
         }
         if(!foundChoreo) {
             Debug.LogError("FILE NOT FOUND: " + clipName);
+            yield break;
         }
 
         bool foundActualFile = false;
@@ -131,6 +132,7 @@ public class Puller : MonoBehaviour {
         }
         if(!foundActualFile) {
             Debug.LogError("CLIP NOT FOUND:" + ch.clipName);
+            yield break;
         }
         aud.Play();
 
@@ -257,8 +259,8 @@ public class Puller : MonoBehaviour {
                 nudgeStage++;
             }
         }
-        // Escape starts the manual count-up at any time.
-        if(Input.GetKeyDown(KeyCode.Escape)) {
+        // Escape starts the manual count-up at any time before a count-up has started.
+        if(Input.GetKeyDown(KeyCode.Escape) && !stopped) {
             PlayCountUp(true);
         }
     }

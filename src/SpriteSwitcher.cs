@@ -51,12 +51,14 @@ public class SpriteSwitcher : MonoBehaviour {
             StartCoroutine (ZoomOut ());
         if (anim == "SnapIn") {
             StopCoroutine ("FadeInCoroutine");
-            StopCoroutine (FadeOutCoroutine ());
+            StopCoroutine ("FadeOutCoroutine");
+            animating = false;
             img.color = new Color (img.color.r, img.color.g, img.color.b, 1);
         }
         if (anim == "SnapOut") {
             StopCoroutine ("FadeInCoroutine");
-            StopCoroutine (FadeOutCoroutine ());
+            StopCoroutine ("FadeOutCoroutine");
+            animating = false;
             StartCoroutine (SnapOutCoroutine ());
         }
 
@@ -107,7 +109,7 @@ public class SpriteSwitcher : MonoBehaviour {
     public void FadeOut() {
         animating = true;
         StopCoroutine ("FadeInCoroutine");
-        StartCoroutine (FadeOutCoroutine ());
+        StartCoroutine ("FadeOutCoroutine");
     }
 
     private IEnumerator FadeOutCoroutine() {
@@ -129,14 +131,14 @@ public class SpriteSwitcher : MonoBehaviour {
 
     public void FadeIn() {
         animating = true;
-        StopCoroutine (FadeOutCoroutine ());
-        StartCoroutine (FadeInCoroutine (1));
+        StopCoroutine ("FadeOutCoroutine");
+        StartCoroutine ("FadeInCoroutine", 1f);
     }
 
     public void FadeIn(float addedOpacity) {
         animating = true;
-        StopCoroutine (FadeOutCoroutine ());
-        StartCoroutine (FadeInCoroutine (addedOpacity));
+        StopCoroutine ("FadeOutCoroutine");
+        StartCoroutine ("FadeInCoroutine", addedOpacity);
     }
 
     private IEnumerator FadeInCoroutine(float addedOpacity) {

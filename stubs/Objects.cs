@@ -3,6 +3,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine {
     public class Object {
@@ -126,15 +127,24 @@ namespace UnityEngine {
             return c;
         }
 
+        /// <summary>Starts the named method of this behaviour, with one argument or none.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null) {
+            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
+            c.method = methodName;
+            return c;
+        }
+
         public void StopCoroutine(IEnumerator routine) => Host.routines.RemoveAll(c => c.routine == routine);
 
-        /// <summary>Stops only coroutines started by name, and none are.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>Stops only this behaviour's coroutines started by that name.</summary>
+        public void StopCoroutine(string methodName) => Host.routines.RemoveAll(c => c.owner == this && c.method == methodName);
     }
 
     public class Coroutine {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string method;
         internal object waiting;
         internal float resumeAt;
         internal int frame;

@@ -100,11 +100,14 @@ public class EditorTests {
         Host.Frame();
         ch.SetTime(1);
         Tap(KeyCode.Keypad1);
+        Tap(KeyCode.Tab);
+        Tap(KeyCode.Keypad1);
         Assert.Equal(0, Image("char").color.a);
         ch.SetTime(0);
         Tap(KeyCode.Space);
         Host.Run(2.5f);
         Assert.True(Image("char").color.a >= 1);
+        Assert.Equal(1.1f, GameObject.Find("bg").transform.localScale.x);
     }
 
     [Fact]
@@ -158,15 +161,19 @@ public class EditorTests {
         Tap(KeyCode.C);
         ch.SetTime(2);
         Tap(KeyCode.Keypad2);
+        Tap(KeyCode.Tab);
+        Tap(KeyCode.A);
+        Tap(KeyCode.Tab);
+        Tap(KeyCode.Tab);
         Color[] placed = Markers().Select(m => m.color).ToArray();
         ch.SaveAll();
         Assert.Equal("FILE SAVED TO\n'line1.json'", Text("Status"));
         ChoreographyFile file = JsonUtility.FromJson<ChoreographyFile>(Saved());
         Assert.Equal("line1", file.clipName);
-        Assert.Equal(new[] { "sad", "" }, file.actions.Select(a => a.sprite));
+        Assert.Equal(new[] { "sad", "", "room" }, file.actions.Select(a => a.sprite));
         ch.DeleteAll();
         Host.Frame();
-        Assert.Empty(Markers());
+        Assert.Single(Markers());
         ch.LoadFile();
         Host.Frame();
         Assert.Equal("FILE LOADED:\n'line1.json'", Text("Status"));

@@ -207,5 +207,19 @@ public class GameTests {
         Assert.Equal(1, image.color.a);
         Host.Frame();
         Assert.Equal(0, image.color.a);
+        sw.Animate("FadeIn");
+        Host.Run(0.5f);
+        sw.Animate("SnapOut");
+        Host.Run(1);
+        Assert.Equal(0, image.color.a);
+        sw.Animate("SnapIn");
+        sw.Animate("FadeOut");
+        Host.Run(0.5f);
+        sw.Animate("SnapIn");
+        Host.Run(1);
+        Assert.Equal(1, image.color.a);
+        sw.Animate("Curtsy");
+        Host.Run(0.6f);
+        Assert.InRange(rect.anchoredPosition.y, -100, -80);
     }
 }
