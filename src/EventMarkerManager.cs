@@ -31,7 +31,7 @@ public class EventMarkerManager : MonoBehaviour {
         }
 
         for (int i = 0; i < events.Count; i++) {
-            GameObject newMarker = Instantiate (prf_marker) as GameObject;
+            GameObject newMarker = Instantiate (prf_marker);
             newMarker.transform.SetParent (this.transform);
             newMarker.GetComponent<Image>().color = events [i].color;
             newMarker.transform.localScale = new Vector3 (1, 0.5f, 1);
