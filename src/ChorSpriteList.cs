@@ -15,18 +15,18 @@ public class ChorSpriteList : MonoBehaviour {
         text = GetComponent<Text> ();
     }
 
-    public void SetProfiles(Choreograph.TargetProfile events) {
-        target = events.target;
-        sprites = new string[events.codes.Length];
+    public void SetProfiles(Choreograph.TargetProfile profile) {
+        target = profile.target;
+        sprites = new string[profile.codes.Length];
         for (int i = 0; i < sprites.Length; i++) {
             sprites [i] = "";
             // A KeyCode prints as its enum name, so a line reads "A: " followed by the sprite
             // name.
-            sprites [i] += events.codes [i] + ": ";
-            if (i < events.sprites.Length) {
-                sprites [i] += events.sprites [i].name;
+            sprites [i] += profile.codes [i] + ": ";
+            if (i < profile.sprites.Length) {
+                sprites [i] += profile.sprites [i].name;
             } else {
-                sprites [i] += events.actions [i - events.sprites.Length];
+                sprites [i] += profile.actions [i - profile.sprites.Length];
             }
         }
         // The scroll offset is kept across target changes unless it falls past the end of the new

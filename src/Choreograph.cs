@@ -317,18 +317,18 @@ public class Choreograph : MonoBehaviour {
             // The sentinel lies far from any clip time, so the first event of this target wins the
             // first comparison.
             float closest = -99999;
-            int indexOfCloset = -1;
+            int indexOfClosest = -1;
             for (int i = 0; i < events.Count; i++) {
                 // Only events of the current target are candidates. On a tie, the earlier index is
                 // kept.
                 if (Mathf.Abs(currTime - events[i].time) < Mathf.Abs (currTime - closest) && targets[currentTarget].target == events[i].target) {
                     closest = events [i].time;
-                    indexOfCloset = i;
+                    indexOfClosest = i;
                 }
             }
 
-            if (indexOfCloset != -1) {
-                events.RemoveAt (indexOfCloset);
+            if (indexOfClosest != -1) {
+                events.RemoveAt (indexOfClosest);
             }
         }
         UpdateUI ();

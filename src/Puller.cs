@@ -76,11 +76,11 @@ public class Puller : MonoBehaviour {
         }
     }
 
-    public void SetNudgeable(bool nudgeType) {
-        Debug.Log("Nudge set: " + nudgeType);
+    public void SetNudgeable(bool nudgeable) {
+        Debug.Log("Nudge set: " + nudgeable);
         // Turning nudging off after at least one nudge has played answers with postNudge; stage
         // and timer reset either way.
-        if(!nudgeType) {
+        if(!nudgeable) {
             if(nudgeStage > 0) {
                 PlayClip(nudges[currentNudge].postNudge);
             }
@@ -88,7 +88,7 @@ public class Puller : MonoBehaviour {
         }
         nudgeStage = 0;
         nudgeTimer = 0;
-        canNudge = nudgeType;
+        canNudge = nudgeable;
     }
 
     public void PlayClip(AudioClip clip) {
@@ -203,9 +203,9 @@ public class Puller : MonoBehaviour {
                             amb.TakeCommand(ch.actions[stage].action);
                         } else {
                             Debug.Log("Animating: " + ch.actions[stage].target);
-                            SpriteSwitcher test = GameObject.Find(ch.actions[stage].target).GetComponent<SpriteSwitcher>();
-                            Debug.Log(test);
-                            test.Animate(ch.actions[stage].action);
+                            SpriteSwitcher switcher = GameObject.Find(ch.actions[stage].target).GetComponent<SpriteSwitcher>();
+                            Debug.Log(switcher);
+                            switcher.Animate(ch.actions[stage].action);
                         }
                     }
                     stage++;

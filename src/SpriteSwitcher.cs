@@ -62,9 +62,9 @@ public class SpriteSwitcher : MonoBehaviour {
             StartCoroutine (SnapOutCoroutine ());
         }
 
-        float temp = 0;
-        if (float.TryParse (anim, out temp)) {
-            FadeIn (temp);
+        float addedOpacity = 0;
+        if (float.TryParse (anim, out addedOpacity)) {
+            FadeIn (addedOpacity);
         }
     }
 
